@@ -7,13 +7,9 @@ using Arkadium.GameEngine.Rendering;
 using Arkadium.GameEngine.Core;
 using Arkadium.GameEngine.Maths;
 using System;
-using Arkadium.GameEngine.Core.EngineManagers;
 using MinerCoreModul.theme;
-using Windows.UI.Xaml.Media;
 using Arkadium.GameEngine.Sounds;
 
-using Arkadium.GameEngine.SceneManagmentProcessing.Controllers;
-using Windows.UI.Xaml;
 using System.Threading.Tasks;
 using MinerCoreModul.Common;
 

@@ -1,6 +1,3 @@
-using ScreenCode;
-using MinerCoreModul.models.inputs;
-using Torrarex.GameEngine.Input;
 using MinerCoreModul.engine;
 namespace MinerCoreModul.theme
 {

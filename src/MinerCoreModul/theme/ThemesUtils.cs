@@ -2,9 +2,7 @@ using MinerCoreModul.engine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torrarex.GameEngine.Maths;
-using Windows.UI;
-using Windows.Foundation.Collections;
+using Arkadium.GameEngine.Maths;
 using System.IO;
 using System.Xml.Linq;
 using Common;
@@ -12,7 +10,6 @@ using System.Globalization;
 
 using CultureSetting = Common.LocalizationManager;
 using MinesweeperCore;
-using MinesweeperCore.data;
 
 namespace MinerCoreModul.theme
 {

@@ -5,7 +5,7 @@ namespace MinerCoreModul.timer
     public delegate void OnTimerComplete(Timer sender);
     public delegate void OnTimerTick(Timer sender, bool warring);
 
-    public class TimerTickEvent : Torrarex.Core.IMessage
+    public class TimerTickEvent : Arkadium.Core.IMessage
     {
         public bool Warring = false;
     }

@@ -1,7 +1,6 @@
 using System;
 using MinerCoreModul.engine;
 using MinerCoreModul.utils;
-using Torrarex.GameEngine.Utils;
 using Windows.Foundation;
 using MinerCoreModul.Builder;
 using MinerCoreModul.engine.tile;

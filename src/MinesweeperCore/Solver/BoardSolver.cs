@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Windows.Foundation;
-using Windows.UI.Xaml;
 using MinerCoreModul.engine.tile;
 using System.Threading.Tasks;
-using Windows.Devices.Input;
 
 namespace MinesweeperCore.Solver
 {

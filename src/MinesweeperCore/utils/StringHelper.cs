@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 
-using Windows.Storage;
 
 
 namespace MinesweeperCore.utils

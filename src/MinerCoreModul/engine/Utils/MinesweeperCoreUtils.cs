@@ -104,7 +104,7 @@ namespace MinerCoreModul.engine.Utils
                                 // too, but only if that neighbour was visited earlier in the
                                 // x-then-y scan.
                                 bool isTileContain = buzzedTiles.IndexOf(tTile) != -1;
-                                if ((tTile.State == TileStates.open && !tTile.IsBobm) ||
+                                if ((tTile.State == TileStates.discovered && !tTile.IsBobm) ||
                                     isTileContain)
                                 {
                                     buzzedTiles.Add(_tile);

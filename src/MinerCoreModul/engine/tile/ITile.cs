@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Torrarex.GameEngine;
 using Windows.Foundation;
 namespace MinerCoreModul.engine.tile
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using MinerCoreModul.engine;
 using MinerCoreModul.engine.tile;
 using MinesweeperCore.Solver;
-using Windows.System;
-using Windows.UI.Xaml.Input;
 
 namespace MinesweeperCore.engine.Controllers
 {

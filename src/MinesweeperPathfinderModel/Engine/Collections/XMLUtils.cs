@@ -5,7 +5,7 @@ using System.Xml.Linq;
 
 namespace MinesweeperPathfinderModel.Engine.Collections
 {
-    public class XMLUtils
+    public static class XMLUtils
 	{
         /// <summary>
         /// Gets first attribute value from collection (attr XML extension).
@@ -14,7 +14,7 @@ namespace MinesweeperPathfinderModel.Engine.Collections
         /// <param name="att"></param>
         /// <param name="defValue"></param>
         /// <returns></returns>
-        public static string GetValueOrDefault(IEnumerable<XAttribute> att, string defValue)
+        public static string GetValueOrDefault(this IEnumerable<XAttribute> att, string defValue)
         {
             if ((att != null) && (att.ToList().Any()))
             {
