@@ -291,6 +291,11 @@ namespace MinesweeperCore.Solver
                 return true;
             }
 
+            if (flagsPlaced >= maxFlagsToPlace)
+            {
+                return true;
+            }
+
             var isChanged = false;
             for (int i = 0; i < tilesToSolve.Count; ++i)
             {
@@ -482,6 +487,7 @@ namespace MinesweeperCore.Solver
                 {
                     tileSolver.Tile.IsBobm = false;
                     tileSolver.IsBobm = false;
+                    removedTiles.Add(tileSolver);
 
                     if (OnRecalculateMinesAroundNumbers != null)
                     {

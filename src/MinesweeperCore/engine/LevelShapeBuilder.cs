@@ -114,7 +114,7 @@ namespace MinesweeperCore.engine
             int offset_y = (boardHeight - currentLevelShape.ShapeHeight) / 2;
 
             // indexes not out of the board
-            if (offset_x < tile.IndexI && offset_y < tile.IndexJ && (boardWidth - offset_x > tile.IndexI) && (boardHeight - offset_y > tile.IndexJ))
+            if (offset_x <= tile.IndexI && offset_y <= tile.IndexJ && (boardWidth - offset_x > tile.IndexI) && (boardHeight - offset_y > tile.IndexJ))
             {
                 int index_i = tile.IndexI - offset_x;
                 int index_j = tile.IndexJ - offset_y;

@@ -84,7 +84,7 @@ namespace MinesweeperCore.Statitstic.Helpers
                 {
                     double val = 0;
                     // Text that fails to parse becomes 0 and is still stored under that name.
-                    double.TryParse(element, out val);
+                    double.TryParse(element, NumberStyles.Float, CultureInfo.InvariantCulture, out val);
                     SetValue(names[index], val);
                 }
                 index++;
