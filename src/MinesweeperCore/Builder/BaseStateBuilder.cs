@@ -9,7 +9,7 @@ using System.Globalization;
 namespace MinesweeperCore.Builder
 
 {
-	public class BaseStateBuilder
+	public class BaseStateBuilder : IStateBuilder
 	{
 		public bool InProgress { get; set; }
 		public List<TileAction> Actions { get; set; }
