@@ -2,6 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using MinerCoreModul.engine;
 using MinerCoreModul.engine.tile;
+using Xunit;
+
+// The engine sends its messages through one shared messenger.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace MinerCoreModul.Tests
 {

@@ -133,7 +133,10 @@ namespace MinesweeperCore.Builder
 
 			engine.LevelController.StartNewIteration();
 			engine.Stats.AddToValue(StatisticFields.LivesSpendCount.ToString(), 1);
-			engine.Timer.SetStartTime(int.Parse(levelState[BuilderConstants.Time]));
+			// A finished game saves no time, and its grid can't be restored below.
+			int time;
+			int.TryParse(levelState[BuilderConstants.Time], out time);
+			engine.Timer.SetStartTime(time);
 
 			if (engine.PartiallyOpeningController.Enabled && levelState.ContainsKey(BuilderConstants.PartialOpeningSettings))
 			{
