@@ -11,9 +11,6 @@ namespace MinerCoreModul.Tests
 {
     public class ClassicEngineTests
     {
-        // Counts: "*1000|11000|00122|002**|002*3"; the corner (4,4) is walled in by mines.
-        private static readonly string[] Board5 = { "*....", ".....", ".....", "...**", "...*." };
-
         [Fact]
         public void StartLevel_MakesAHiddenBoardAndPlacesMinesAtTheFirstDig()
         {
@@ -57,8 +54,10 @@ namespace MinerCoreModul.Tests
         {
             var engine = new ClassicEngine();
             var events = new List<string>();
+            var actions = new List<EngineUpdateAction>();
             engine.TutorialEvent += events.Add;
             engine.StartLevel(Games.Level(9, 9, 70));
+            engine.OnChangeState += (e, prm) => actions.Add(prm.Action);
             var dug = engine.Tiles[4][4];
 
             dug.Select();
@@ -77,12 +76,13 @@ namespace MinerCoreModul.Tests
             Assert.All(dug.NeighborTiles, p => Assert.Equal(TileStates.discovered, engine.Tiles[(int)p.X][(int)p.Y].State));
             Assert.Equal(new[] { TutorialEvents.SelectTileEvent }, events);
             Assert.False(engine.IsGameOver);
+            Assert.Equal(new[] { EngineUpdateAction.TileSelect }, actions);
         }
 
         [Fact]
         public void DiggingAMine_LosesTheGame_AndInputStops()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var overs = new List<(bool win, GameOverStages stage)>();
             engine.OnGameOverEvent += (e, win, stage) => overs.Add((win, stage));
 
@@ -103,7 +103,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void OpeningTheLastSafeTile_WinsTheGame()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var overs = new List<bool>();
             engine.OnGameOverEvent += (e, win, stage) => overs.Add(win);
 
@@ -119,7 +119,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void Mark_FlagsQuestionsTogglesAndCycles()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var tile = engine.Tiles[2][2];
 
             Games.Flag(tile);
@@ -147,7 +147,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void RestrictFlags_StopsNewFlagsAtTheLimit()
         {
-            var engine = Games.Start(Board5, (LevelDataParams.RESTRICT_FLAGS, 1));
+            var engine = Games.Start(Games.Board5, (LevelDataParams.RESTRICT_FLAGS, 1));
             var sounds = new List<string>();
             engine.SoundEvent += sounds.Add;
 
@@ -163,7 +163,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void Chord_OpensAroundANumberWhoseFlagsMatch()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var number = engine.Tiles[1][1];
             number.Select();
 
@@ -180,13 +180,13 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void Chord_OnAWrongFlagLoses_AndRestrictDigsStopsDigging()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             engine.Tiles[1][1].Select();
             Games.Flag(engine.Tiles[1][0]);
             engine.Tiles[1][1].ClearTilesAround();
             Assert.True(engine.IsGameOver);
 
-            var limited = Games.Start(Board5, (LevelDataParams.RESTRICT_DIGS, 2));
+            var limited = Games.Start(Games.Board5, (LevelDataParams.RESTRICT_DIGS, 2));
             limited.Tiles[1][1].Select();
             limited.Tiles[0][1].Select();
             limited.Tiles[1][0].Select();

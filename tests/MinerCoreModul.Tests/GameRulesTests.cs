@@ -12,12 +12,10 @@ namespace MinerCoreModul.Tests
 {
     public class GameRulesTests
     {
-        private static readonly string[] Board5 = { "*....", ".....", ".....", "...**", "...*." };
-
         [Fact]
         public void ResetLevel_KeepsTheMines_ResetGame_PlacesThemAnew()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var resets = 0;
             engine.OnResetLevel += () => resets++;
             engine.Tiles[1][1].Select();
@@ -79,7 +77,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void GameOver_FillsStatisticsAndScore()
         {
-            var engine = Games.Start(Board5,
+            var engine = Games.Start(Games.Board5,
                 (LevelDataParams.SCORE_CORRECT_MARK_MINE, 10),
                 (LevelDataParams.SCORE_INCORRECT_MARK_MINE_PENALTY, 4),
                 (LevelDataParams.SCORE_WIN_BONUS, 100));
@@ -107,7 +105,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void Win_ScoresTheBonus_AndAMissingKeyCountsZero()
         {
-            var engine = Games.Start(Board5, (LevelDataParams.SCORE_WIN_BONUS, 100));
+            var engine = Games.Start(Games.Board5, (LevelDataParams.SCORE_WIN_BONUS, 100));
             Games.Flag(engine.Tiles[0][0]);
             engine.Tiles[2][0].Select();
             engine.Tiles[4][4].Select();
@@ -128,13 +126,13 @@ namespace MinerCoreModul.Tests
             Messenger.Default.Register<LevelIterationStarted>(recipient, m => started++);
             try
             {
-                var engine = Games.Start(Board5, (LevelDataParams.LEVELS_ITERATIONS, 2));
+                var engine = Games.Start(Games.Board5, (LevelDataParams.LEVELS_ITERATIONS, 2));
                 Assert.Equal(1, engine.LevelController.CurrentIteration);
                 Assert.False(engine.LevelController.IsNoMoreLevelIteration());
                 engine.LevelController.StartNewIteration();
                 Assert.True(engine.LevelController.IsNoMoreLevelIteration());
 
-                Games.Start(Board5);
+                Games.Start(Games.Board5);
             }
             finally
             {
@@ -146,7 +144,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void Restrictions_CountWhatIsLeft_AndNotifyAboutLives()
         {
-            var engine = Games.Start(Board5, (LevelDataParams.RESTRICT_DIGS, 5), (LevelDataParams.RESTRICT_LIVES, 3), (LevelDataParams.RESTRICT_FLAGS, -1));
+            var engine = Games.Start(Games.Board5, (LevelDataParams.RESTRICT_DIGS, 5), (LevelDataParams.RESTRICT_LIVES, 3), (LevelDataParams.RESTRICT_FLAGS, -1));
             var notes = new List<(string text, int count)>();
             var restrict = engine.RestrictController;
             restrict.OnNotifyAboutRestriction += (tile, text, count) => notes.Add((text, count));
@@ -167,7 +165,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void Tutorial_LimitsInputToTheExpectedTiles_AndHearsEvents()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var events = new List<string>();
             var sounds = new List<string>();
             engine.TutorialEvent += events.Add;
@@ -192,7 +190,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void CoreUtils_FindMinesOnTheBoard()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             engine.Tiles[2][0].Select();
             Games.Run(engine);
             Games.Flag(engine.Tiles[0][0]);

@@ -14,6 +14,11 @@ namespace MinerCoreModul.Tests
     /// </summary>
     internal static class Games
     {
+        /// <summary>
+        /// Counts "*1000|11000|00122|002**|002*3": the corner (4,4) is walled in by mines.
+        /// </summary>
+        public static readonly string[] Board5 = { "*....", ".....", ".....", "...**", "...*." };
+
         public static Dictionary<string, int> Level(int width, int height, int mines, int time = 0)
         {
             return new Dictionary<string, int>

@@ -13,12 +13,10 @@ namespace MinerCoreModul.Tests
 {
     public class TimeAndSaveTests
     {
-        private static readonly string[] Board5 = { "*....", ".....", ".....", "...**", "...*." };
-
         [Fact]
         public void Timer_RunsFromTheFirstActionWhileTheLevelRuns_AndTicks()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             var ticks = new List<TimerTickEvent>();
             var recipient = new object();
             Messenger.Default.Register<TimerTickEvent>(recipient, ticks.Add);
@@ -54,7 +52,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void LevelTime_EndsTheGameAsATimeout()
         {
-            var engine = Games.Start(Board5, (LevelDataParams.LEVEL_TIME, 1));
+            var engine = Games.Start(Games.Board5, (LevelDataParams.LEVEL_TIME, 1));
             var ticks = new List<bool>();
             var recipient = new object();
             Messenger.Default.Register<TimerTickEvent>(recipient, t => ticks.Add(t.Warring));
@@ -79,7 +77,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void GameState_RestoresIntoANewEngine()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             engine.Tiles[1][1].Select();
             Games.Flag(engine.Tiles[0][0]);
             engine.Tiles[4][4].MakeMarkByState(TileStates.questionable, MarkTileParam.Default);
@@ -122,7 +120,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void GameState_OfAFinishedGameDoesNotRestore()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             engine.Tiles[0][0].Select();
             var state = engine.GetGameState();
 
@@ -137,7 +135,7 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void OlderSaveFormat_IsStillRead()
         {
-            var engine = Games.Start(Board5);
+            var engine = Games.Start(Games.Board5);
             engine.Tiles[1][1].Select();
             var iterations = new Dictionary<int, string>();
             DataSerializationUtils.ObjectFromJson(engine.GetGameState(), ref iterations);
