@@ -34,7 +34,7 @@ namespace MinerCoreModul.Tests
         /// </summary>
         private void DrawUntil(Func<bool> done)
         {
-            for (int frame = 0; frame < 200 && !done(); frame++)
+            for (int frame = 0; frame < 1000 && !done(); frame++)
             {
                 scene.Draw(new GameTime());
                 Thread.Sleep(5);

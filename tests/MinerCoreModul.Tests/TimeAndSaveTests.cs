@@ -34,6 +34,10 @@ namespace MinerCoreModul.Tests
 
                 engine.Suspend();
                 engine.UpdateEngine(5000);
+                Assert.Equal(1100, engine.Timer.Time);
+                engine.Resume();
+                engine.UpdateEngine(5100);
+                engine.Suspend();
                 engine.Resume();
                 engine.UpdateEngine(90000);
                 engine.UpdateEngine(90100);
