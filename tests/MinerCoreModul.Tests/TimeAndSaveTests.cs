@@ -79,6 +79,24 @@ namespace MinerCoreModul.Tests
         }
 
         [Fact]
+        public void LevelTime_WithEveryMineFlagged_EndsWithNoDetonator()
+        {
+            var engine = Games.Start(Games.Board5, (LevelDataParams.LEVEL_TIME, 1));
+            var overs = new List<bool>();
+            engine.OnGameOverEvent += (e, win, stage) => overs.Add(win);
+            engine.Tiles[1][1].Select();
+            foreach (var mine in engine.Tiles.SelectMany(c => c).Where(t => t.IsBobm))
+                Games.Flag(mine);
+
+            Games.Run(engine);
+
+            Assert.True(engine.IsGameOver);
+            Assert.Equal(GameOverReasons.Timeout, engine.GameOverReason);
+            Assert.Null(engine.DetonatorTile);
+            Assert.Equal(new[] { false }, overs);
+        }
+
+        [Fact]
         public void GameState_RestoresIntoANewEngine()
         {
             var engine = Games.Start(Games.Board5);

@@ -895,7 +895,8 @@ namespace MinerCoreModul.engine
                     UserFirstDiscoveryTile(Tiles[0][0]);
 
                 detonatorTile =MinesweeperCoreUtils.GetFirstNotFlaggedBombTile(this);
-                detonatorTile.State = TileStates.discovered;
+                if (detonatorTile != null)
+                    detonatorTile.State = TileStates.discovered;
 
                 GameOver();
             }
