@@ -194,5 +194,27 @@ namespace MinerCoreModul.Tests
             Assert.Equal(TileStates.hidden, limited.Tiles[1][0].State);
             Assert.Equal(0, limited.RestrictController.GetAvailableDigs());
         }
+
+        [Fact]
+        public void LastDigOrMark_EndsTheGameWhenNoActionIsLeft()
+        {
+            var digs = Games.Start(Games.Board5, (LevelDataParams.RESTRICT_DIGS, 2), (LevelDataParams.RESTRICT_FLAGS, 0));
+            digs.Tiles[1][1].Select();
+            Assert.False(digs.IsGameOver);
+            digs.Tiles[0][1].Select();
+            Assert.True(digs.IsGameOver);
+            Assert.False(digs.IsUserWin);
+            Assert.Equal(GameOverReasons.NoDigs, digs.GameOverReason);
+
+            // A chord left to make keeps the game going.
+            var marks = Games.Start(Games.Board5, (LevelDataParams.RESTRICT_DIGS, 1), (LevelDataParams.RESTRICT_FLAGS, 2));
+            marks.Tiles[1][1].Select();
+            Games.Flag(marks.Tiles[0][0]);
+            Assert.False(marks.IsGameOver);
+            Games.Flag(marks.Tiles[4][4]);
+            Assert.False(marks.IsGameOver);
+            Games.Flag(marks.Tiles[0][0]);
+            Assert.Equal(GameOverReasons.NoFlags, marks.GameOverReason);
+        }
     }
 }

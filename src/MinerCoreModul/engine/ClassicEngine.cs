@@ -132,6 +132,7 @@ namespace MinerCoreModul.engine
             {
                 LogAction(ActionTypes.SELECT_TILE, tile);
                 CheckWin();
+                CheckActionsLeft(GameOverReasons.NoDigs);
             }
         }
 
@@ -142,7 +143,10 @@ namespace MinerCoreModul.engine
 
             DispatchChangeState(EngineUpdateAction.TileMark);
             if (UserMarkTileInternal(tile, newState))
+            {
                 LogAction(ActionTypes.MARK_TILE, tile, ((int)newState).ToString(CultureInfo.InvariantCulture));
+                CheckActionsLeft(GameOverReasons.NoFlags);
+            }
         }
 
         private void TileOnOpenTilesAround(ITile tile)
@@ -201,6 +205,18 @@ namespace MinerCoreModul.engine
                         return;
 
             GameWin();
+        }
+
+        /// <summary>
+        /// Ends the game, as the chord path does, when the last dig or mark left no action.
+        /// </summary>
+        private void CheckActionsLeft(GameOverReasons reason)
+        {
+            if (IsGameOver || restrictController.IsAnyActionAvailable())
+                return;
+
+            GameOverReason = reason;
+            GameoverByOverAbilities();
         }
 
         private void LogAction(string actionType, ITile tile, params string[] prms)
