@@ -97,6 +97,25 @@ namespace MinerCoreModul.Tests
         }
 
         [Fact]
+        public void RestoreLevel_ReplaysAChordOnTheDigsAreaSilently()
+        {
+            var engine = Games.Start(new[] { ".....", "...*.", "....." });
+            engine.Tiles[0][0].Select();
+            Games.Run(engine);
+            Games.Flag(engine.Tiles[3][1]);
+            engine.Tiles[2][0].ClearTilesAround();
+            var sounds = new List<string>();
+            var restored = new ClassicEngine();
+            restored.SoundEvent += sounds.Add;
+
+            Assert.True(restored.RestoreLevel(engine.GetGameState()));
+            Games.Run(restored);
+
+            Assert.Equal("0011#|001F#|001##", Games.Board(restored));
+            Assert.Empty(sounds);
+        }
+
+        [Fact]
         public void GameState_RestoresIntoANewEngine()
         {
             var engine = Games.Start(Games.Board5);

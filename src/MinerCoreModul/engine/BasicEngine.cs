@@ -312,7 +312,9 @@ namespace MinerCoreModul.engine
         public virtual bool RestoreLevel(string BoardData)
         {
             Clear();
+            areaOpeningController.TurnOffAnimationBigArea = true;
             bool res = this.builder.RestoreEngineState(BoardData);
+            areaOpeningController.TurnOffAnimationBigArea = false;
             return res;
         }
 
@@ -321,11 +323,9 @@ namespace MinerCoreModul.engine
         /// </summary>
         public virtual bool RestoreLevelAndContinue(string BoardData)
         {
-            areaOpeningController.TurnOffAnimationBigArea = true;
             bool res = RestoreLevel(BoardData);
 
             _running = res && !IsGameOver;
-            areaOpeningController.TurnOffAnimationBigArea = false;
             if (res)
             {
                 Timer.Start(LevelData["LevelTime"]);
