@@ -25,6 +25,7 @@ namespace MinerCoreModul
         private List<FollowedAnimatedSpriteNode> DependentAnimationsNodes;
         private List<FollowedParticleEffectNode> DependentParticlesNodes;
         private int CompletedDependentAnimationsCount = 0;
+        private bool MainAnimationCompleted = false;
         public event EventHandler<EventArgs> AllDependentAnimationsCompleted;
         public void OnAllDependentAnimationsCompleted(EventArgs e)
         {
@@ -73,19 +74,21 @@ namespace MinerCoreModul
 
         private void SpriteNodeAnimationCompleted(object sender, EventArgs e)
         {
+            this.MainAnimationCompleted = true;
             this.CheckForCompletedAnimations();
         }
 
         private void CheckForCompletedAnimations()
         {
             MinerSpriteSheetAnimation curentAnimData = CurrentAnimData;
-            // Fires when the main animation completes with no linked animations, or when the count
-            // of finished linked ones reaches their number; it is checked both from the sprite's
-            // own completion and after each linked one ends.
-            if (curentAnimData != null && (curentAnimData.DependentAnimations.Count == 0 || curentAnimData.DependentAnimations.Count == this.CompletedDependentAnimationsCount))
+            // Fires once the main animation has completed and the count of finished linked ones
+            // reaches their number; it is checked both from the sprite's own completion and after
+            // each linked one ends.
+            if (curentAnimData != null && this.MainAnimationCompleted && (curentAnimData.DependentAnimations.Count == 0 || curentAnimData.DependentAnimations.Count == this.CompletedDependentAnimationsCount))
             {
                 // Reset before raising the event so a handler that plays again starts from zero.
                 this.CompletedDependentAnimationsCount = 0;
+                this.MainAnimationCompleted = false;
                 this.OnAllDependentAnimationsCompleted(new AnimationiCompleteEventArgs()
                 {
                     CompletedAnimation = CurrentAnimation

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Arkadium.GameEngine.Core;
@@ -68,6 +69,24 @@ namespace MinerCoreModul.Tests
             Assert.Null(linked.Parent);
             Assert.Equal(1, completed);
             Assert.Single(scene.Root.Children);
+        }
+
+        [Fact]
+        public void AllDependentAnimationsCompleted_WaitsForALongerMainAnimation()
+        {
+            var explode = ThemesUtils.CachedTheme.AnimationObjects[MinerThemes.BOMB_EXPLODE_MAIN].SheetList[0];
+            var longer = new MinerSpriteSheetAnimation("explode", 0, 9, false) { DependentAnimations = explode.DependentAnimations };
+            var node = new MinerAnimatedSpriteNode(new SpriteAnimationData(1, new[] { longer }), "explode", 128, 128);
+            board.AddChild(node);
+            var frames = new List<int>();
+            node.AllDependentAnimationsCompleted += (s, e) => frames.Add(node.CurrentFrame);
+
+            node.Play("explode");
+            DrawUntil(() => frames.Count > 0);
+            for (int frame = 0; frame < 5; frame++)
+                scene.Draw(new GameTime());
+
+            Assert.Equal(new[] { 10 }, frames);
         }
 
         [Fact]
