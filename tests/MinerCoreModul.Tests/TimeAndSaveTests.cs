@@ -146,7 +146,10 @@ namespace MinerCoreModul.Tests
         public void GameState_BeforeTheFirstDigLeavesMinesPending()
         {
             var engine = new ClassicEngine();
-            engine.StartLevel(Games.Level(6, 6, 20));
+            var level = Games.Level(6, 6, 20);
+            // A level data with no time limit entry plays without a limit.
+            level.Remove(LevelDataParams.LEVEL_TIME);
+            engine.StartLevel(level);
             Games.Flag(engine.Tiles[0][0]);
 
             var restored = new ClassicEngine();

@@ -328,7 +328,7 @@ namespace MinerCoreModul.engine
             _running = res && !IsGameOver;
             if (res)
             {
-                Timer.Start(LevelData["LevelTime"]);
+                Timer.Start(LevelData.GetValueOrDefault("LevelTime"));
                 Timer.Pause = WaitFirstUserAction && !IsGameOver;
                 NotifyLevelStart();
                 DispatchUpdate();

@@ -87,7 +87,7 @@ namespace MinerCoreModul.engine
             base.StartLevel(levelData);
             CreateTiles();
             WaitFirstUserAction = true;
-            Timer.Start(LevelData[LevelDataParams.LEVEL_TIME]);
+            Timer.Start(LevelData.GetValueOrDefault(LevelDataParams.LEVEL_TIME));
             Timer.Pause = true;
             NeedExecuteCalsBombsAroundTiles = true;
             if (partiallyOpeningController.Enabled)
