@@ -29,7 +29,7 @@ namespace MinerCoreModul.Tests
 
             Assert.Equal(3, range.From);
             Assert.Equal(5, range.To);
-            Assert.InRange(range.Value, 3, 4);
+            Assert.InRange(range.Value, 3, 5);
             Assert.Equal(7, single.Value);
         }
 

@@ -410,7 +410,8 @@ namespace MinerCoreModul.engine
                 bool isAvailableAction = isHiddenTile && restrictController.IsAvailableFlags() || !isHiddenTile;
                 if (isAvailableAction)
                 {
-                    if (tile.State == TileStates.flagged)
+                    bool wasFlagged = tile.State == TileStates.flagged;
+                    if (wasFlagged)
                         this.Stats.AddToValue(StatisticFields.FlagsOnBoardCount.ToString(), -1);
 
                     bool isModified = false;
@@ -426,7 +427,7 @@ namespace MinerCoreModul.engine
                             this.Stats.AddToValue(StatisticFields.FlagsOnBoardCount.ToString(), 1);
                             this.Stats.AddToValue(StatisticFields.WholeFlagsCount.ToString(), 1);
                         }
-                        else if (tile.State == TileStates.questionable)
+                        else if (tile.State == TileStates.questionable && wasFlagged)
                             this.Stats.AddToValue(StatisticFields.WholeFlagsCount.ToString(), -1);
                     }
                     DispatchUpdate();

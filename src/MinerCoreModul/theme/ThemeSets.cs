@@ -84,8 +84,12 @@ namespace MinerCoreModul.theme
         /// </summary>
         private void OnThemeDataLoaded(string filename, Stream stream)
         {
-            var reader = System.Xml.XmlReader.Create(stream);
-            var xmlDoc = XDocument.Load(reader);
+            XDocument xmlDoc;
+            using (stream)
+            using (var reader = System.Xml.XmlReader.Create(stream))
+            {
+                xmlDoc = XDocument.Load(reader);
+            }
             var theme = ThemesUtils.DeserializeXml(xmlDoc);
 
             if (!themesSets.ContainsKey(theme.Id))

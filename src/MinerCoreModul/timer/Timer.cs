@@ -90,7 +90,7 @@ namespace MinerCoreModul.timer
                 _eplasedSum = 0;
             }
 
-            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<TimerTickEvent>(new TimerTickEvent());
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<TimerTickEvent>(new TimerTickEvent { Warring = TimeLimit != 0 ? TimeLeft < TimeWarringSeconds : false });
         }
 
         public int Time

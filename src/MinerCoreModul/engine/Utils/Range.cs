@@ -19,9 +19,8 @@ namespace MinerCoreModul.engine.Utils
         public static Range FromString(string input)
         {
             var result = new Range();
-            // Accepts "a-b" or a single number; a negative number also contains '-' and goes down
-            // the split branch.
-            if (input.Contains("-"))
+            // Accepts "a-b" or a single number; a leading '-' is the single number's sign.
+            if (input.LastIndexOf('-') > 0)
             {
                 var strArray = input.Split(Convert.ToChar("-"));
                 result.From = int.Parse(strArray[0]);
@@ -47,8 +46,8 @@ namespace MinerCoreModul.engine.Utils
 
         public void UpdateRandomValue()
         {
-            // Random.Next excludes To, so the range 0-0 and any From equal to To give From.
-            Value = RandomSupplier.Next(From, To);
+            // Both ends can be picked; the range 0-0 and any From equal to To give From.
+            Value = RandomSupplier.Next(From, To + 1);
         }
 
     }

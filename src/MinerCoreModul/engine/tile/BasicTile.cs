@@ -129,9 +129,7 @@ namespace MinerCoreModul.engine.tile
                 _stateAdditional = value;
                 if (oldVal != value && onChangeStateEvent != null)
                 {
-                    // The previous additional state is always reported as keyboardActiveTile,
-                    // whatever value it had before.
-                    ChangeStateEventArgs args = new ChangeStateEventArgs() { Tile = this, PreviousStateAdditional = TileStatesAdditional.keyboardActiveTile, AnimationParam = _markParam };
+                    ChangeStateEventArgs args = new ChangeStateEventArgs() { Tile = this, PreviousStateAdditional = oldVal, AnimationParam = _markParam };
                     onChangeStateEvent(args);
 
                     _markParam = MarkTileParam.Default;
