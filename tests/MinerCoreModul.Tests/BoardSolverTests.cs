@@ -28,13 +28,22 @@ namespace MinerCoreModul.Tests
         [Fact]
         public void SolveBoard_RemovesAMineOnTheWhiteWayWhenLogicIsStuck()
         {
-            var (_, board, done) = Solve(0);
+            var (solver, board, done) = Solve(0);
 
             Assert.Equal(new[] { true }, done);
             Assert.DoesNotContain(board.SelectMany(c => c), t => t.IsBobm);
             Assert.Equal(0, board[0][2].BombsAroundCount);
             // Without animation the board's own states are left alone.
             Assert.All(board.SelectMany(c => c), t => Assert.Equal(TileStates.hidden, t.State));
+
+            // The same solver solves a second board from the start.
+            var again = Boards.Make(FiftyFifty);
+            var target = (BasicTile)again[1][3];
+            solver.OnRecalculateMinesAroundNumbers += () => Boards.Count(again);
+            solver.TilesToFindWaySurely = new List<BasicTile> { target };
+            solver.SolveBoard(again, again[0][0], new List<BasicTile> { target });
+            Assert.Equal(new[] { true, true }, done);
+            Assert.DoesNotContain(again.SelectMany(c => c), t => t.IsBobm);
         }
 
         [Fact]

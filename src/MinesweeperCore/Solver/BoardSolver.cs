@@ -103,6 +103,10 @@ namespace MinesweeperCore.Solver
             whiteWayTiles = whiteWay;
             removedTiles = new List<TileSolver>();
             minesToReturn = guessingMinesToReturn;
+            flagsPlaced = 0;
+            maxFlagsToPlace = Int32.MaxValue;
+            allowPlaceFlags = true;
+            solverIsDone = false;
             ConvertTilesToTilesSolver(boardTiles);
 
             // The first tile must be opened before solving, because it seeds the queue or the
