@@ -23,6 +23,12 @@ namespace MinerCoreModul.Tests
             builder.SetShape(3);
 
             Assert.Equal("1111|1011|1101|1111", Cut(builder, 4, 4));
+
+            // A shape wider than high keeps its rows of ShapeWidth tiles.
+            builder.ShapesData.Add(4, new LevelShape(4, "011110", 3, 2, false));
+            builder.SetBoardDimension(5, 4);
+            builder.SetShape(4);
+            Assert.Equal("11111|10111|11101|11111", Cut(builder, 5, 4));
         }
 
         [Fact]
@@ -35,6 +41,11 @@ namespace MinerCoreModul.Tests
 
             Assert.Equal("0011|0011|1100|1100", Cut(builder, 4, 4));
             Assert.Equal(2, builder.CurrentLevelShape.EmptyTileCount);
+
+            builder.ShapesData.Add(6, new LevelShape(6, "010101", 3, 2, true));
+            builder.SetBoardDimension(6, 4);
+            builder.SetShape(6);
+            Assert.Equal("001100|001100|110011|110011", Cut(builder, 6, 4));
         }
 
         [Fact]

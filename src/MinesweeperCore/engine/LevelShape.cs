@@ -24,7 +24,7 @@ namespace MinesweeperCore.engine
 
 
         /// <summary>
-        /// Characters run in the order given by the index, i plus j times ShapeHeight; '0' marks a
+        /// Characters run in the order given by the index, i plus j times ShapeWidth; '0' marks a
         /// cut-out tile.
         /// </summary>
         private readonly char[] codedData = new char[0];
@@ -59,8 +59,8 @@ namespace MinesweeperCore.engine
 
         public bool IsTileEmpty(ITile tile)
         {
-            // The row stride is ShapeHeight, the same layout IsTileEmpty uses with a plain index.
-            int index = tile.IndexI + tile.IndexJ * ShapeHeight;
+            // The row stride is ShapeWidth, the same layout IsTileEmpty uses with a plain index.
+            int index = tile.IndexI + tile.IndexJ * ShapeWidth;
             if (index < codedData.Length)
             {
                 return (codedData[index] == '0');

@@ -102,7 +102,7 @@ namespace MinesweeperCore.engine
 
             // Scaled board coordinates are truncated before indexing, so with a ratio of 0.5
             // columns 4 and 5 both map to shape column 2.
-            int index = ((int)iModification + (int)jModification * currentLevelShape.ShapeHeight);
+            int index = ((int)iModification + (int)jModification * currentLevelShape.ShapeWidth);
             return currentLevelShape.IsTileEmpty(index);
         }
 
@@ -118,7 +118,7 @@ namespace MinesweeperCore.engine
             {
                 int index_i = tile.IndexI - offset_x;
                 int index_j = tile.IndexJ - offset_y;
-                int index = index_i + index_j * currentLevelShape.ShapeHeight;
+                int index = index_i + index_j * currentLevelShape.ShapeWidth;
                 return currentLevelShape.IsTileEmpty(index);
             }
             return false;
