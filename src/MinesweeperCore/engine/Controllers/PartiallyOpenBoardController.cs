@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using MinerCoreModul.engine;
 using MinerCoreModul.engine.tile;
 using MinesweeperCore.Solver;
@@ -75,7 +76,7 @@ namespace MinesweeperCore.engine.Controllers
                     // Flag counts from an earlier run are cleared so the totals below reflect only
                     // this opening.
                     solver.ResetFlaggedTiles();
-                    PartiallyOpenBoardForDefinitelyPlaceFlags(FlagsCoundToPlace, NontrivialFlagsCoundToPlace);
+                    PartiallyOpenBoardForDefinitelyPlaceFlags(FlagsCoundToPlace, NontrivialFlagsCoundToPlace).GetAwaiter().GetResult();
                     // Surplus of deduced flags over the requested total; for example 7 obvious
                     // plus 2 nontrivial against 5 and 1 requested gives 3 surplus.
                     int count = solver.FlaggedTiles.Count + solver.FlaggedNontrivialTiles.Count - FlagsCoundToPlace - NontrivialFlagsCoundToPlace;
@@ -103,7 +104,7 @@ namespace MinesweeperCore.engine.Controllers
             }
         }
 
-        public async void PartiallyOpenBoardForDefinitelyPlaceFlags(int obviousFlagsCount, int nonTrivialFlagsCount)
+        public async Task PartiallyOpenBoardForDefinitelyPlaceFlags(int obviousFlagsCount, int nonTrivialFlagsCount)
         {
             // Bombs and tiles next to nontrivial flags are never offered for opening.
             List<ITile> hiddenTiles = GetAllHiddenTiles();
@@ -146,7 +147,7 @@ namespace MinesweeperCore.engine.Controllers
             if (flagsOnBoard > 0 && hiddenTiles.Count > 20)
             {
                 // recursively
-                PartiallyOpenBoardForDefinitelyPlaceFlags(obviousFlagsCount, nonTrivialFlagsCount);
+                await PartiallyOpenBoardForDefinitelyPlaceFlags(obviousFlagsCount, nonTrivialFlagsCount);
             }
         }
 
