@@ -788,6 +788,12 @@ namespace MinesweeperCore.Solver
 
             foreach (var indexTile in tile.NeighborTiles)
             {
+                // A target reached deeper in the flood ends every level of it.
+                if (solverIsDone)
+                {
+                    return;
+                }
+
                 var tileSolver = tiles[(int)indexTile.X][(int)indexTile.Y];
                 if (CheckIfWallOrStone(tileSolver.Tile))
                 {
