@@ -108,29 +108,29 @@ namespace MinerCoreModul.engine
         {
             add
             {
-                OnPlaySoundEvent OnPlaySoundEvent;
+                OnPlaySoundEvent current;
                 OnPlaySoundEvent comparand;
-                OnPlaySoundEvent Value;
-                OnPlaySoundEvent = playSoundEvent;
+                OnPlaySoundEvent updated;
+                current = playSoundEvent;
                 do
                 {
-                    comparand = OnPlaySoundEvent;
-                    Value = (OnPlaySoundEvent)Delegate.Combine(comparand, value);
-                    OnPlaySoundEvent = System.Threading.Interlocked.CompareExchange<OnPlaySoundEvent>(ref playSoundEvent, Value, comparand);
-                } while (OnPlaySoundEvent != comparand);
+                    comparand = current;
+                    updated = (OnPlaySoundEvent)Delegate.Combine(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<OnPlaySoundEvent>(ref playSoundEvent, updated, comparand);
+                } while (current != comparand);
             }
             remove
             {
-                OnPlaySoundEvent OnPlaySoundEvent;
+                OnPlaySoundEvent current;
                 OnPlaySoundEvent comparand;
-                OnPlaySoundEvent Value;
-                OnPlaySoundEvent = playSoundEvent;
+                OnPlaySoundEvent updated;
+                current = playSoundEvent;
                 do
                 {
-                    comparand = OnPlaySoundEvent;
-                    Value = (OnPlaySoundEvent)Delegate.Remove(comparand, value);
-                    OnPlaySoundEvent = System.Threading.Interlocked.CompareExchange<OnPlaySoundEvent>(ref playSoundEvent, Value, comparand);
-                } while (OnPlaySoundEvent != comparand);
+                    comparand = current;
+                    updated = (OnPlaySoundEvent)Delegate.Remove(comparand, value);
+                    current = System.Threading.Interlocked.CompareExchange<OnPlaySoundEvent>(ref playSoundEvent, updated, comparand);
+                } while (current != comparand);
 
             }
         }
