@@ -306,10 +306,10 @@ namespace MinesweeperCore.Solver
                 var tile1 = tilesToSolve[i];
                 var bombsAround1 = tile1.BombsAroundCount;
                 var flaggedTilesAround1 = GetFlaggedTilesAround(tile1);
-                // Despite the name, this is the number of mines tile1 still needs: its number
-                // minus the flags around it. At zero there is nothing to deduce.
-                var hiddenTilesAround1 = bombsAround1 - flaggedTilesAround1.Count;
-                if (hiddenTilesAround1 == 0)
+                // The number of mines tile1 still needs: its number minus the flags around it. At
+                // zero there is nothing to deduce.
+                var minesNeededAround1 = bombsAround1 - flaggedTilesAround1.Count;
+                if (minesNeededAround1 == 0)
                 {
                     continue;
                 }
@@ -318,7 +318,7 @@ namespace MinesweeperCore.Solver
                 // Spreads the needed mines evenly over tile1's unflagged hidden neighbours.
                 // Example: 2 needed over 4 cells gives 0.5 per cell. A value of 1 means every such
                 // cell is a mine.
-                var probaility1 = (double)hiddenTilesAround1 / (double)untouchableTilesAround1.Count;
+                var probaility1 = (double)minesNeededAround1 / (double)untouchableTilesAround1.Count;
 
                 Dictionary<TileSolver, double> probByUnTouchableTiles1 = new Dictionary<TileSolver, double>();
                 foreach (var tileAround1 in untouchableTilesAround1)
@@ -371,20 +371,20 @@ namespace MinesweeperCore.Solver
                 {
                     var bombsAround2 = tileAround1.BombsAroundCount;
                     var flaggedTilesAround2 = GetFlaggedTilesAround(tileAround1);
-                    var hiddenTilesAround2 = bombsAround2 - flaggedTilesAround2.Count;
-                    var hiddenTilesAround22 = GetHiddenTilesAround(tileAround1, true);
+                    var minesNeededAround2 = bombsAround2 - flaggedTilesAround2.Count;
+                    var hiddenTilesAround2 = GetHiddenTilesAround(tileAround1, true);
                     var probabilityByIntersectedUntouchable = 0.0;
                     var markedCnt = 0;
-                    // Cells shared with tile1 are taken out of hiddenTilesAround22, which leaves
+                    // Cells shared with tile1 are taken out of hiddenTilesAround2, which leaves
                     // only the cells unique to the neighbour. The list shrinks while it is walked,
                     // so k = -1 rescans it from the start.
-                    for (var k = 0; k < hiddenTilesAround22.Count; ++k)
+                    for (var k = 0; k < hiddenTilesAround2.Count; ++k)
                     {
-                        var hiddenTilesAround23 = hiddenTilesAround22[k];
-                        if (probByUnTouchableTiles1.ContainsKey(hiddenTilesAround23))
+                        var hiddenTileAround2 = hiddenTilesAround2[k];
+                        if (probByUnTouchableTiles1.ContainsKey(hiddenTileAround2))
                         {
-                            probabilityByIntersectedUntouchable += probByUnTouchableTiles1[hiddenTilesAround23];
-                            hiddenTilesAround22.Remove(hiddenTilesAround23);
+                            probabilityByIntersectedUntouchable += probByUnTouchableTiles1[hiddenTileAround2];
+                            hiddenTilesAround2.Remove(hiddenTileAround2);
                             k = -1;
                             ++markedCnt;
                         }
@@ -394,24 +394,24 @@ namespace MinesweeperCore.Solver
                     // fewest mines tile1 must have inside the overlap. Example: 2 needed, 3 cells,
                     // 2 shared: one outside cell, so at least 1 mine is shared.
                     var mineCntIndependentOffIntersec1 = probByUnTouchableTiles1.Count - markedCnt;
-                    var minMinesInIntersec1 = hiddenTilesAround1 - mineCntIndependentOffIntersec1;
+                    var minMinesInIntersec1 = minesNeededAround1 - mineCntIndependentOffIntersec1;
                     // Deductions run only when the overlap fixes how many mines it holds, either
                     // by tile1's count or by the neighbour's.
-                    if ((hiddenTilesAround2 >= markedCnt || minMinesInIntersec1 >= hiddenTilesAround2)
-                        && mineCntIndependentOffIntersec1 < hiddenTilesAround1
-                        && (hiddenTilesAround2 < markedCnt || markedCnt >= probByUnTouchableTiles1.Count))
+                    if ((minesNeededAround2 >= markedCnt || minMinesInIntersec1 >= minesNeededAround2)
+                        && mineCntIndependentOffIntersec1 < minesNeededAround1
+                        && (minesNeededAround2 < markedCnt || markedCnt >= probByUnTouchableTiles1.Count))
                     {
                         // The summed shares are cut to an int. Example: two shared cells at 0.5
                         // each give 1 mine in the overlap, so a neighbour needing 2 has 1 left for
                         // its own cells.
-                        var bombsAroundIndependentOffIntersec2 = hiddenTilesAround2 - (int)probabilityByIntersectedUntouchable;
-                        var percentByUntouchable = (double)bombsAroundIndependentOffIntersec2 / (double)hiddenTilesAround22.Count;
+                        var bombsAroundIndependentOffIntersec2 = minesNeededAround2 - (int)probabilityByIntersectedUntouchable;
+                        var percentByUntouchable = (double)bombsAroundIndependentOffIntersec2 / (double)hiddenTilesAround2.Count;
 
                         // No mines are left for the neighbour's own cells, so all of them can be
                         // opened.
                         if (percentByUntouchable == 0)
                         {
-                            foreach (var unopenTile in hiddenTilesAround22)
+                            foreach (var unopenTile in hiddenTilesAround2)
                             {
                                 OpenTile(unopenTile);
                             }
@@ -419,7 +419,7 @@ namespace MinesweeperCore.Solver
                         }
                         else if (percentByUntouchable >= 1)
                         {
-                            foreach (var unopenTile in hiddenTilesAround22)
+                            foreach (var unopenTile in hiddenTilesAround2)
                             {
                                 var tileState = unopenTile.IsBobm;
                                 unopenTile.SetState(TileStates.flagged, allowPlaceFlags && animateSolve);
@@ -448,8 +448,8 @@ namespace MinesweeperCore.Solver
 
                         // Removes the neighbour from the queue only once no hidden cells are left
                         // around it.
-                        var unopenTilesInner22 = GetHiddenTilesAround(tileAround1, true);
-                        if (unopenTilesInner22.Count == 0)
+                        var hiddenTilesLeftAround2 = GetHiddenTilesAround(tileAround1, true);
+                        if (hiddenTilesLeftAround2.Count == 0)
                         {
                             tilesToSolve.Remove(tileAround1);
                             AddTileToDone(tileAround1);
@@ -935,10 +935,10 @@ namespace MinesweeperCore.Solver
         public List<ITile> GetListOpenedTiles()
         {
             return tilesDone
-                .Where(custs => !custs.Tile.IsBobm
-                && custs.State == TileStates.discovered
-                && custs.Tile.State == TileStates.hidden)
-                .Select(custs => custs.Tile).ToList();
+                .Where(tileSolver => !tileSolver.Tile.IsBobm
+                && tileSolver.State == TileStates.discovered
+                && tileSolver.Tile.State == TileStates.hidden)
+                .Select(tileSolver => tileSolver.Tile).ToList();
         }
     }
 }
