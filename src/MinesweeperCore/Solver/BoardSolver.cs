@@ -421,7 +421,6 @@ namespace MinesweeperCore.Solver
                         {
                             foreach (var unopenTile in hiddenTilesAround2)
                             {
-                                var tileState = unopenTile.IsBobm;
                                 unopenTile.SetState(TileStates.flagged, allowPlaceFlags && animateSolve);
                                 // Mirrors the bookkeeping of the trivial flag path. A tile moves
                                 // from flaggedTiles into this list without being counted again.
