@@ -183,9 +183,9 @@ namespace MinesweeperCore.engine.Controllers
 
         private List<ITile> GetAllHiddenTiles()
         {
-           return engine.Tiles.SelectMany(tileRow => tileRow, (tileRow, tile) => new { tileRow, tile })
-                .Where(d => d.tile.State == TileStates.hidden && !d.tile.IsBobm && !isNontrivialNeighbour(d.tile))
-                .Select(d => d.tile).ToList();
+           return engine.Tiles.SelectMany(tileRow => tileRow)
+                .Where(tile => tile.State == TileStates.hidden && !tile.IsBobm && !isNontrivialNeighbour(tile))
+                .ToList();
         }
 
         /// <summary>
