@@ -38,7 +38,7 @@ namespace MinesweeperCore.Solver
             IndexI = Tile.IndexI;
             IndexJ = Tile.IndexJ;
             // This runs before the animate field is assigned, so it sees the default value false
-            // and does not copy State here; line 38 copies it instead.
+            // and does not copy State here; the assignment after ConvertNeighborTiles copies it.
             SetLocalValues();
             ConvertNeighborTiles();
             State = boardTile.State;
